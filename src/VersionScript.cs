@@ -1,0 +1,45 @@
+using UnityEngine;
+using System.Collections;
+using System.Globalization;
+
+public class VersionScript : MonoBehaviour {
+
+	public string url;
+	public GUIText versionGUI;
+	
+	public float curVersion, thisVersion = 0.05f;
+	
+	IEnumerator Start () {
+		
+		
+		versionGUI.text = "V " + thisVersion;
+		
+		WWW www = new WWW(url);
+        
+		yield return www;
+		
+        if (www.error == null)  {             
+			string v = www.text;
+			// The reply must be a bare number in invariant format, such as "0.06"; any other text
+			// makes Parse throw.
+			curVersion = float.Parse(v, CultureInfo.InvariantCulture);
+			
+			// Only a strictly greater online version shows the notice; a failed request leaves the
+			// label as it was.
+			if(curVersion > thisVersion){
+				versionGUI.enabled = true;
+				versionGUI.text = "An Updated version is available on downloads.example/shot-aground-download";
+			}
+		}
+		
+	}
+	
+	void Update () {
+	
+		if(Input.anyKeyDown){
+			versionGUI.enabled = false;
+			// Disables this script after the first key press, so the notice is hidden once.
+			enabled = false;
+		}
+	}
+}
