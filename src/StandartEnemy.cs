@@ -128,6 +128,7 @@ public class StandartEnemy : MonoBehaviour {
 	
 	public void Seen(Vector3 pos){
 		StopAllCoroutines();
+		waitForNewtarget = false;
 		targetPos = pos;
 		nav.SetDestination(targetPos);
 		seen = true;
