@@ -1,4 +1,4 @@
-// The start: builds a small level in code, as a scene would, and runs it. Argument: the version URL.
+// The start: builds a small level in code and runs it. Argument: the version URL.
 using System;
 using UnityEngine;
 
