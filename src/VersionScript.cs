@@ -28,7 +28,7 @@ public class VersionScript : MonoBehaviour {
 			// label as it was.
 			if(curVersion > thisVersion){
 				versionGUI.enabled = true;
-			enabled = true;
+				enabled = true;
 				versionGUI.text = "An Updated version is available on downloads.example/shot-aground-download";
 			}
 		}
