@@ -169,10 +169,9 @@ public class StandartEnemy : MonoBehaviour {
 			PoolController.pc.solidShotHit.Spawn(hit.point, Quaternion.LookRotation(shotPos.position - hit.point));
 			
 			if(hit.collider.CompareTag("Player")){
-				PlayerScript ps = hit.collider.GetComponent<PlayerScript>();
 				// Each hit removes 20, so five hits defeat a 100-health player if nothing else
 				// changes it.
-				ps.Damage(20, shotPos.TransformDirection(Vector3.forward));
+				hit.collider.GetComponent<PlayerScript>().Damage(20, shotPos.TransformDirection(Vector3.forward));
 			}
 		}
 	}
