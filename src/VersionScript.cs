@@ -19,10 +19,9 @@ public class VersionScript : MonoBehaviour {
 		yield return www;
 		
         if (www.error == null)  {             
-			string v = www.text;
 			// The reply must be a bare number in invariant format, such as "0.06"; any other text
 			// makes Parse throw.
-			curVersion = float.Parse(v, CultureInfo.InvariantCulture);
+			curVersion = float.Parse(www.text, CultureInfo.InvariantCulture);
 			
 			// Only a strictly greater online version shows the notice; a failed request leaves the
 			// label as it was.
