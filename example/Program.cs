@@ -81,7 +81,7 @@ public class Level {
 
 	static Pool Effects() {
 		Pool p = new() { objects = new GameObject[3] };
-		for (int i = 0; i < 3; i++) (p.objects[i] = new GameObject("Effect")).SetActive(false);
+		for (int i = 0; i < p.objects.Length; i++) (p.objects[i] = new GameObject("Effect")).SetActive(false);
 		return p;
 	}
 
